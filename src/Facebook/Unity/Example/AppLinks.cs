@@ -1,0 +1,22 @@
+namespace Facebook.Unity.Example
+{
+    using UnityEngine;
+
+    internal class AppLinks : MenuBase
+    {
+        protected override void GetGui()
+        {
+            if (this.Button("Get App Link"))
+            {
+                FB.GetAppLink(this.HandleResult);
+            }
+
+            // Deferred app link data is fetched through FB.Mobile, so it is only offered on
+            // mobile.
+            if (Constants.IsMobile && this.Button("Fetch Deferred App Link"))
+            {
+                FB.Mobile.FetchDeferredAppLinkData(this.HandleResult);
+            }
+        }
+    }
+}
