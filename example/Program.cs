@@ -53,7 +53,7 @@ public static class Program
                 case "click": Click(arg); break;
                 case "press": Engine.Run(() => Find(arg).GetComponent<IPointerDownHandler>().OnPointerDown(new PointerEventData())); break;
                 case "release": Engine.Run(() => Find(arg).GetComponent<IPointerUpHandler>().OnPointerUp(new PointerEventData())); break;
-                case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "wait": Engine.RunFor(float.Parse(arg, CultureInfo.InvariantCulture)); break;
                 case "load": Engine.Load(Engine.Scenes.ContainsKey(arg) ? arg : throw new ArgumentException("no scene " + arg)); break;
                 case "show": Show(); break;
                 case "slider":
