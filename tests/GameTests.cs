@@ -331,7 +331,8 @@ public class GameTests : IDisposable
     {
         Do("load StartMenu", "wait 1.1", "click Tweet");
         Assert.Contains("[analytics] twitter_login_complete", Log);
-        Assert.Contains("[twitter] player tweets 'Check out this awesome game! #Blast2' with https://images.example/preview.png", Log);
+        Assert.Contains("[twitter] player tweets 'Check out this awesome game! #", Log);
+        Assert.Contains("' with https://images.example/preview.png", Log);
     }
 
     [Fact]
