@@ -183,12 +183,12 @@ public class Barrel : MonoBehaviour
                         // Displays the count rounded up, so 2.4 seconds left shows "3".
                         ArrowText.text = ((int)timer + 1).ToString();
                     }
-                    else if (Ball != null)
+                    else if (Ball != null && timer <= 0)
                     {
                         // When time runs out with a ball held, the timer is zeroed, the label
                         // reset to "3" and the game shot is fired.
                         timer = 0;
-                        ArrowText.text = "3";
+                        if (ArrowText != null) { ArrowText.text = "3"; }
                         gameManager.Shoot();
                     }
                     if (ArrowImage != null)
@@ -225,7 +225,7 @@ public class Barrel : MonoBehaviour
                 else
                 {
                     finishedZRotation = true;
-                    // Snaps exactly to the target because Shoot only fires when the Z angle equals
+                    // Snaps exactly to the target because Shoot only fires when the Z angle is on
                     // targetZRotation.
                     transform.localRotation = Quaternion.Euler(transform.localRotation.eulerAngles.x, transform.localRotation.eulerAngles.y, targetZRotation);
                     if (BarrelType == BarrelType.Goal && !resetting)
@@ -316,9 +316,9 @@ public class Barrel : MonoBehaviour
     {
         if (Ball != null && !frozen)
         {
-            // Fires only when rotation is exactly on target, so a barrel still turning does not
-            // shoot.
-            if (transform.localRotation.eulerAngles.z == targetZRotation)
+            // Fires only when rotation is on target, either way round and to a hundredth of a degree,
+            // so a barrel still turning does not shoot.
+            if (Mathf.Abs(Mathf.DeltaAngle(transform.localRotation.eulerAngles.z, targetZRotation)) < 0.01f)
             {
                 // Ball speed is fixed at 14 units per second along the barrel's up axis.
                 Ball.Velocity = transform.up * 14f;

@@ -193,10 +193,13 @@ public class GameTests : IDisposable
         Assert.Equal(t, turn());
     }
 
-    [Fact]
-    public void TimedBarrelCountsDownFiresAndTheNextSystemEntersFromBelow()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TimedBarrelCountsDownFiresAndTheNextSystemEntersFromBelow(bool label)
     {
         PlayToSystemB();
+        if (!label) { Get<Barrel>("Timed").ArrowText = null; }
         WaitUntil(() => Math.Abs(X("Timed") + 6) < 0.1f && Math.Abs(X("Death") + 6) > 2);
         Do("press Shoot");
         WaitUntil(() => Ball.Barrel?.name == "Timed");
@@ -204,7 +207,8 @@ public class GameTests : IDisposable
         foreach (string count in new[] { "3", "2", "1" })
         {
             Do("wait 0.5");
-            Assert.Equal(count, timed.ArrowText.text);
+            Assert.Equal(label ? count : null, timed.ArrowText?.text);
+            Assert.Same(timed, Ball.Barrel);
             Do("wait 0.5");
         }
         Do("wait 0.1");
@@ -247,10 +251,14 @@ public class GameTests : IDisposable
         Assert.True(GameManager.GamePaused);
     }
 
-    [Fact]
-    public void GoalBringsTheNextSystemFromTheRightAndLevelsUp()
+    [Theory]
+    [InlineData(270f)]
+    [InlineData(-90f)]
+    public void GoalBringsTheNextSystemFromTheRightAndLevelsUp(float goalTurn)
     {
-        Do("load Scene1", "wait 0.5", "press Shoot");
+        Do("load Scene1", "wait 0.5");
+        Get<Barrel>("Goal").RotationZAfterCatch = goalTurn;
+        Do("press Shoot");
         WaitUntil(() => Engine.Find("SystemB(Clone)") != null);
         Do("wait 0.1");
         Assert.True(X("SystemB(Clone)") > 0 && X("SystemA(Clone)") < 0);
